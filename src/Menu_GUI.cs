@@ -56,9 +56,8 @@ public class Menu_GUI : MonoBehaviour {
     {
         // Hidden first, so an empty banner list leaves it hidden.
         banner_2.gameObject.SetActive(false);
-        // OnEnable can run before URLController is set up; GetInstance would then return null
-        // here.
-        if (URLController.GetInstance().listBunnerDatas.Count == 0)
+        // OnEnable can run before URLController is set up; its Init calls this again.
+        if (URLController.GetInstance() == null || URLController.GetInstance().listBunnerDatas.Count == 0)
         {
             return;
         }

@@ -96,6 +96,14 @@ public class GameTests {
 		Assert.DoesNotContain("image song_0_lock", screen);
 		Assert.Matches("image banner_2: (deepfish|starjump)_icon", screen);
 		Assert.Contains("text fps: 60 fps", screen);
+		// The list's object can wake after the menu's, before any list is set up.
+		typeof(URLController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		GameScene.Build();
+		GameObject list = ((Component)UnityEngine.Object.FindObjectsOfType(typeof(URLController))[0]).gameObject;
+		list.SetActive(false);
+		Assert.DoesNotContain("image banner_2", Run("frames 1", "show"));
+		list.SetActive(true);
+		Assert.Contains("image banner_2", Run("frames 1", "show"));
 	}
 
 	[Fact]
