@@ -115,9 +115,7 @@ public class NodeData : MonoBehaviour {
 					// ")" makes l2 -1 and the call throws.
 					string _nt = _notes.Substring(l1+1, l3-l4-2);
 					if(l1 != 0){
-						// Parsed with the current culture, so a comma locale can read "0.2"
-						// differently.
-						float val = float.Parse(_notes.Substring(0, l1));
+						float val = float.Parse(_notes.Substring(0, l1), System.Globalization.CultureInfo.InvariantCulture);
 						cascad_breake = false;
 						StartCoroutine(PlayCascadSecondHend(_nt,val));
 					}else{

@@ -327,6 +327,18 @@ public class GameTests {
 		Assert.Equal("sound: D5\nsound: E3\n", Run("frames 12"));
 		Assert.Equal("sound: G3\n", Run("frames 12"));
 		Assert.Equal("sound: G4\nsound: C3\nsound: E3\n", TapNext());
+		// A decimal-comma locale reads the cascade's delay as written.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			Play(0);
+			TapNext();
+			TapNext();
+			TapNext();
+			Assert.Equal("sound: D5\nsound: E3\n", Run("frames 12"));
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
