@@ -205,5 +205,4 @@ public class Core : MonoBehaviour {
 	}
 
     public List<StoreData> listStoreDatas = new List<StoreData>();
-    string fantom_verable = "fantome verable";
 }

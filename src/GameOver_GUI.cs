@@ -39,5 +39,4 @@ public class GameOver_GUI : MonoBehaviour {
 		StaticUserData.score = 0;
 		SaveManager.GetInstance().SM_setTotalScore(StaticUserData.total_score);
 	}
-    string fantom_verable = "fantome verable";
 }
