@@ -105,17 +105,15 @@ public class NodeData : MonoBehaviour {
 			// Format "delay(notes)", e.g. "0.2(C4.E4)": the notes C4.E4 are played 0.2 s apart.
 			// With nothing before "(" they all play at once.
 			if(_notes.Contains("(")){
-				int l1 = _notes.IndexOf("(");
-				if (l1 != -1)
+				int open_bracket = _notes.IndexOf("(");
+				if (open_bracket != -1)
 				{
-					int l2 = _notes.IndexOf(")", l1);
-					int l3 = _notes.Length - l1+1;
-					int l4 = _notes.Length - l2;
-					// The length works out to l2-l1-1, the text between the brackets; a missing
-					// ")" makes l2 -1 and the call throws.
-					string _nt = _notes.Substring(l1+1, l3-l4-2);
-					if(l1 != 0){
-						float val = float.Parse(_notes.Substring(0, l1), System.Globalization.CultureInfo.InvariantCulture);
+					int close_bracket = _notes.IndexOf(")", open_bracket);
+					// The text between the brackets; a missing ")" makes close_bracket -1 and the
+					// call throws.
+					string _nt = _notes.Substring(open_bracket+1, close_bracket-open_bracket-1);
+					if(open_bracket != 0){
+						float val = float.Parse(_notes.Substring(0, open_bracket), System.Globalization.CultureInfo.InvariantCulture);
 						cascad_breake = false;
 						StartCoroutine(PlayCascadSecondHend(_nt,val));
 					}else{
