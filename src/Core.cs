@@ -177,17 +177,17 @@ public class Core : MonoBehaviour {
 		total_score_GUI.text = StaticUserData.total_score.ToString();
 	}
 
-	public void StoreBuy(int _buyRotation)
+	public void StoreBuy(int _id_item)
 	{
 		// Only the first matching item with enough points is bought; without enough points nothing
 		// changes, but scores are still refreshed and songs saved.
 		foreach (StoreData item in listStoreDatas) 
 		{
-			if(item.id_item == _buyRotation && StaticUserData.total_score >= item.price_item)
+			if(item.id_item == _id_item && StaticUserData.total_score >= item.price_item)
 			{
 				StaticUserData.total_score -= item.price_item;
 				// The store id doubles as the index into listSongItems.
-				SongItem songitem = mc_Menu_GUI.listSongItems[_buyRotation];
+				SongItem songitem = mc_Menu_GUI.listSongItems[_id_item];
 				songitem.isOpen = true;
 				songitem.InitStars(0);
 				songitem.UpdateOpenStatus();
