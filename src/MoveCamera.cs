@@ -87,7 +87,7 @@ public class MoveCamera : MonoBehaviour {
 		speed_beats = _spd;
 	}
 
-	public float GEtSpeedBeats(){
+	public float GetSpeedBeats(){
 		return speed_beats;
 	}
 }

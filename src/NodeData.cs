@@ -136,7 +136,7 @@ public class NodeData : MonoBehaviour {
 	IEnumerator PlayCascadSecondHend(string _notes,float _timer)
 	{
 		if(Core.GetInstance().mc_PlayMap.isArcadaMode){
-			float spd = Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
+			float spd = Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
 			float accelerator_val = Core.GetInstance().mc_PlayMap.GetAccelerator();
 			// Shortens the step by the arcade speed-up: speed 10 and accelerator 2 give 120%, so a
 			// 0.5 s step becomes 0.4 s.
@@ -169,7 +169,7 @@ public class NodeData : MonoBehaviour {
 	IEnumerator PlayCascadFirstHend(List<string> _list_notes_id, float _timer)
 	{
 		if(Core.GetInstance().mc_PlayMap.isArcadaMode){
-			float spd = Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
+			float spd = Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
 			float accelerator_val = Core.GetInstance().mc_PlayMap.GetAccelerator();
 			float proc_value = (spd+accelerator_val)*100/spd;
 			float another_val_proc = proc_value - 100;

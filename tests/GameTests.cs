@@ -197,7 +197,7 @@ public class GameTests {
 		Run("click Core.BackTomenu_btn", "frames 45", "click Core.Play_btn 2", "frames 45");
 		PlayUntil(() => Map.GetAccelerator() == 2);
 		Assert.False(Over);
-		Assert.Equal(6, Core.GetInstance().mc_MoveCamera.GEtSpeedBeats());
+		Assert.Equal(6, Core.GetInstance().mc_MoveCamera.GetSpeedBeats());
 	}
 
 	[Fact]
